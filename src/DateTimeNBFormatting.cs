@@ -1,0 +1,8 @@
+/// <summary>
+/// Full or date-only output for date formatting.
+/// </summary>
+public enum DateTimeNBFormatting
+{
+	Full,
+	DateOnly
+}

@@ -1,0 +1,43 @@
+using System;
+
+[Serializable]
+public struct LocId
+{
+  /// <summary>
+  /// Default value with a null Id, which means "no id". Equality and hashing treat a null Id as a
+  /// normal value.
+  /// </summary>
+  public static LocId Empty;
+  public readonly string Id;
+
+  public LocId(string Id)
+  {
+    this.Id = Id;
+  }
+
+  public static LocId GenerateNewId()
+  {
+    return new LocId(ShroudDatabase.MongoObjectId.GenerateNewId().Id);
+  }
+
+  public override string ToString()
+  {
+    return Id;
+  }
+
+  public override bool Equals(object obj)
+  {
+    // Comparing with anything that is not a LocId throws InvalidCastException, and null throws as
+    // well.
+    var other = (LocId)obj;
+    return Id == other.Id;
+  }
+
+  public override int GetHashCode()
+  {
+    return (Id as object ?? String.Empty).GetHashCode();
+  }
+
+  public static bool operator ==(LocId lhs, LocId rhs) { return lhs.Id == rhs.Id; }
+  public static bool operator !=(LocId lhs, LocId rhs) { return lhs.Id != rhs.Id; }
+}

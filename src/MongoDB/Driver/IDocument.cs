@@ -1,0 +1,19 @@
+using MongoDB.Bson;
+using MongoDB.Bson.Serialization.Attributes;
+using MongoDB.Driver;
+using Quavolia.Common.Network;
+
+namespace MongoDB.Driver
+{
+	/// <summary>
+	/// Stored document with an ObjectId key and a JSON round trip.
+	/// </summary>
+	public interface IDocument
+	{
+		ObjectId Id { get; set; }
+
+		JSONPropertyBag ToJSON();
+
+		IDocument FromJSON(JSONPropertyBag Bag);
+	}
+}

@@ -1,0 +1,12 @@
+namespace Quavolia.SotA.Operations
+{
+	public enum DuelRequestAnswer
+	{
+		/// <summary>
+		/// Answer to a duel request; Ok is zero.
+		/// </summary>
+		Ok,
+		Declined,
+		AlreadyInADuelWithSomeoneElse
+	}
+}

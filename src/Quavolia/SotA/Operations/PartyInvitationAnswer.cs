@@ -1,0 +1,11 @@
+namespace Quavolia.SotA.Operations
+{
+	public enum PartyInvitationAnswer
+	{
+		/// <summary>
+		/// Answer to a party invitation; Ok is zero.
+		/// </summary>
+		Ok,
+		Declined,
+	}
+}

@@ -1,0 +1,15 @@
+namespace Quavolia.SotA.Operations
+{
+    /// <summary>
+    /// Sent as one byte; None must stay zero, meaning no special encoding.
+    /// </summary>
+    public enum PhotonBinarySerializeTypes : byte
+    {
+		None,
+
+        DataBuffer,
+        PlotId,
+		MongoObjectId,
+		InventoryId
+	};
+}

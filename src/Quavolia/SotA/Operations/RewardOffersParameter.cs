@@ -1,0 +1,10 @@
+namespace Quavolia.SotA.Operations
+{
+	internal static class RewardOffersParameter
+	{
+		/// <summary>
+		/// Bank storage location for reward items.
+		/// </summary>
+		public const string kRewardBankStorageLocation = "Rw";
+    }
+}

@@ -1,0 +1,11 @@
+namespace ShroudDatabase
+{
+    public enum PetEmote
+    {
+        /// <summary>
+        /// None is zero, meaning no emote.
+        /// </summary>
+        None,
+        Dance,
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Full or abbreviated output for time span formatting.
+/// </summary>
+public enum TimeSpanFormatting
+{
+	Full,
+	Abbreviated
+}

@@ -1,0 +1,6 @@
+using System;
+
+/// <summary>
+/// An event handler typed on both its sender and its argument.
+/// </summary>
+public delegate void TypedEventHandler<T, U>(T sender, U u) where U : EventArgs;
