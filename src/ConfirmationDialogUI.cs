@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Runtime.CompilerServices;
 
-using ShroudPort;
-using ShroudUI;
 
 using UnityEngine;
 

@@ -4,8 +4,6 @@ using System.Runtime.CompilerServices;
 
 using Quavolia;
 
-using ShroudPort;
-using ShroudUI;
 
 using UnityEngine;
 

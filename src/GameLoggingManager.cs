@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using LegacyDragonSpireAssembly;
 
 internal static class GameLoggingManager
 {

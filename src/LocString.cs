@@ -1,12 +1,6 @@
 using System;
 using System.Text;
 
-public interface ILocString
-{
-  string LocalizedText { get; }
-  string DebugText { get; }
-}
-
 /// <summary>
 /// A source text with an optional id. Only the id is used for lookup; Comment is never read here.
 /// </summary>

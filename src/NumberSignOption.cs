@@ -5,5 +5,6 @@ public enum NumberSignOption
 {
 	IncludeAlways,
 	IncludeIfNonZero,
-	IncludeIfNegative
+	IncludeIfNegative,
+	ExcludeAlways
 }

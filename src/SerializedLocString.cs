@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Quavolia.Common.Network;
-using Ionic.Zip;
 
 /*
     This file provides support for a string that is serializable in a Unity object, 

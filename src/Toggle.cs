@@ -33,10 +33,10 @@ public class Toggle
 	}
 
 	/// <summary>
-	/// True maps to TurnOn, false to TurnOff.
+	/// True maps to ON, false to OFF.
 	/// </summary>
 	public void Set(bool turnOn)
 	{
-		State = turnOn ? ToggleController.ToggleState.TurnOn : ToggleController.ToggleState.TurnOff;
+		State = turnOn ? ToggleController.ToggleState.ON : ToggleController.ToggleState.OFF;
 	}
 }

@@ -1,4 +1,4 @@
-using Quavolia.Common.LocStringFormatting;
+using static Quavolia.Common.LocStringFormatting;
 using System;
 using UnityEngine;
 

@@ -712,8 +712,11 @@ public static class UIExtensions {
             case NumberSignOption.IncludeIfNegative:
                 resultSign = (value < 0f) ? "-" : string.Empty;
                 break;
+            case NumberSignOption.ExcludeAlways:
+                resultSign = string.Empty;
+                break;
             default:
-                PortDebug.LogErrorFormat("Unrecognized NumberSignOption: ", numberSignOption);
+                PortDebug.LogErrorFormat("Unrecognized NumberSignOption: {0}", numberSignOption);
                 // An unknown sign option is logged and the number is shown without a sign.
                 resultSign = string.Empty;
                 break;

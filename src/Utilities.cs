@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 
-using Options;
 
 using UnityEngine;
 using UnityEngine.Rendering;

@@ -3,7 +3,6 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using LogCallback = UnityEngine.Application.LogCallback;
-using Ionic.Zip;
 
 using ExitGames.Client.Photon;
 using ExitGames.Logging;
@@ -478,7 +477,7 @@ namespace LegacyDragonSpireAssembly
             PortMessage pm = cacheContext.AllocPortMessage().CreateFrom(operationResponse);
             // A non-Ok response is only logged as a warning and is never dispatched to the
             // interface handlers.
-            if (operationResponse.ReturnCode != (int)ReturnCode.Ok)
+            if (operationResponse.ReturnCode != (int)QuavoliaOperations.ErrorCode.Ok)
             {
                 string strError = string.Format("Received error response \"{0}\" for message={1}", operationResponse.DebugMessage, pm);
                 _log.Warn(strError);
@@ -550,7 +549,7 @@ namespace LegacyDragonSpireAssembly
 
         void QuavoliaLogging.LoggingClientInterface_client.IOperationResponse.ConnectResponse(QuavoliaOperations.ErrorCode Result, string RedirectAddress)
         {
-            if (Result != QuavoliaOperations.ErrorCode.OK)
+            if (Result != QuavoliaOperations.ErrorCode.Ok)
             {
                 _log.Debug("NetworkLogging: ConnectResponse: " + Result);
                 return;

@@ -239,7 +239,7 @@ namespace Quavolia
                         "StartCoroutine was called on a CooperativeThread. " +
                         "Please return an IEnumerator instead of a Coroutine. " +
                         "GameObjectPath={0} Scene={1}",
-                        (parent != null ? parent.transform : null).GetObjectPath(),
+                        (parent != null ? parent.transform : null).GetPath(),
                         sceneName);
                     yield return frame.Coroutine.Current;
                 }

@@ -1,5 +1,5 @@
 using Quavolia.Common.Network;
-using Quavolia.Common.LocStringFormatting;
+using static Quavolia.Common.LocStringFormatting;
 
 namespace ShroudDatabase
 {
