@@ -84,7 +84,7 @@ public static class Utilities
 
     public static float ToFullFloat(this float number)
     {
-        return Mathf.FloatToHalf(number);
+        return Mathf.HalfToFloat((ushort)number);
     }
 
     #endregion
@@ -273,6 +273,15 @@ public static class Utilities
         // GetType prints the namespace-qualified type name, for example
         // "/World/Tree/UnityEngine.BoxCollider".
         return component.transform.GetPath() + "/" + component.GetType();
+    }
+
+    /// <summary>
+    /// Logs the formatted error followed by the client's build label and the path of the reporting
+    /// component, so a report from a player names both.
+    /// </summary>
+    public static void LogErrorFormatWithClientDetails(this MonoBehaviour behaviour, string format, params object[] args)
+    {
+        PortDebug.LogErrorFormat("{0}\nBuild={1} Path={2}", string.Format(format, args), BuildLabelUI.LabelText, behaviour.GetPath());
     }
 
     /// <summary>
@@ -812,7 +821,7 @@ public static class Utilities
     {
         if (ps != null)
         {
-            return ps.emission.rateOverTime.constantMin;
+            return ps.emission.rateOverTime.constant;
         }
         return 0f;
     }
@@ -859,6 +868,8 @@ public static class Utilities
         {
             ParticleSystem.MinMaxGradient grad = ps.main.startColor;
             grad.color = color;
+            ParticleSystem.MainModule main = ps.main;
+            main.startColor = grad;
         }
     }
 
@@ -873,6 +884,8 @@ public static class Utilities
         {
             ParticleSystem.MinMaxCurve startSpeed = ps.main.startSpeed;
             startSpeed.constant = speed;
+            ParticleSystem.MainModule main = ps.main;
+            main.startSpeed = startSpeed;
         }
     }
 
@@ -903,6 +916,8 @@ public static class Utilities
         {
             ParticleSystem.MinMaxCurve startSize = ps.main.startSize;
             startSize.constant = size;
+            ParticleSystem.MainModule main = ps.main;
+            main.startSize = startSize;
         }
     }
 
@@ -931,6 +946,8 @@ public static class Utilities
         {
             ParticleSystem.MinMaxCurve startRotation = ps.main.startRotation;
             startRotation.constant = rotation;
+            ParticleSystem.MainModule main = ps.main;
+            main.startRotation = startRotation;
         }
     }
 
@@ -960,6 +977,8 @@ public static class Utilities
         {
             ParticleSystem.MinMaxCurve gravityModifier = ps.main.gravityModifier;
             gravityModifier.constant = modifier;
+            ParticleSystem.MainModule main = ps.main;
+            main.gravityModifier = gravityModifier;
         }
     }
 
