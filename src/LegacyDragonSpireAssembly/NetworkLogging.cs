@@ -98,6 +98,7 @@ namespace LegacyDragonSpireAssembly
             // host name itself is used with the port.
             _serverAddress = ResolveHost(kDefaultAddress) + ":" + _serverPort;
 
+            DataBufferSerializer.Register();
             _peer = new PhotonPeer(this, _connectionProtocol);
             // Photon takes this in milliseconds, so the peer gives up after 30 seconds without
             // traffic.
@@ -122,6 +123,8 @@ namespace LegacyDragonSpireAssembly
 
             Debug.Log(logEntry);
             LogEvent(logEntry, LogType.Log);
+
+            GameLoggingManager.NetworkLogging = this;
         }
 
         /// <summary>

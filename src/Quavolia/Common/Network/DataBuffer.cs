@@ -290,7 +290,7 @@ namespace Quavolia.Common.Network
 			return internalBuffer.Bool0;
 		}
 
-		public byte ReadByte()
+		public new byte ReadByte()
 		{
 			if (Length < (Position + sizeof(byte)))
 				throw new EndOfStreamException();

@@ -758,6 +758,33 @@ namespace Quavolia.Common.Network
             return value;
         }
 
+        /// <summary>
+        /// Tests whether the value of a property can be casted as a Guid, and retrieves it.
+        /// </summary>
+        /// <param name="key"></param>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        public bool TryGetValueAsGuid(string key, out Guid value)
+        {
+            object o;
+            if (TryGetValue(key, out o) && o != null)
+            {
+                // As in the array and nullable versions, a malformed string throws FormatException.
+                if (o is string)
+                {
+                    value = new Guid((string)o);
+                    return true;
+                }
+                if (o is Guid)
+                {
+                    value = (Guid)o;
+                    return true;
+                }
+            }
+            value = Guid.Empty;
+            return false;
+        }
+
         public string[] GetValueAsStringArray(string key)
         {
             string[] value;

@@ -101,6 +101,32 @@ namespace Quavolia.Common.Network
 			return value;
 		}
 
+		/// <summary>
+		/// A missing key or a null value gives false. Values that are neither a string nor a
+		/// MongoObjectId give default(MongoObjectId) and false.
+		/// </summary>
+		public static bool TryGetValueAsMongoObjectId( this JSONPropertyBag Owner, string key, out MongoObjectId value )
+		{
+			object prop;
+			if (Owner.TryGetValue( key, out prop ))
+			{
+				if (prop is string)
+				{
+					value = new MongoObjectId( (string)prop );
+					return true;
+				}
+
+				if (prop is MongoObjectId)
+				{
+					value = (MongoObjectId)prop;
+					return true;
+				}
+			}
+
+			value = default(MongoObjectId);
+			return false;
+		}
+
 		public static MongoObjectId[] GetValueAsMongoObjectIdArray( this JSONPropertyBag Owner, string key )
 		{
 			MongoObjectId[] value;
