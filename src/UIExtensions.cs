@@ -345,8 +345,8 @@ public static class UIExtensions {
 
         // calculate the padded world bounds
         var min = bounds.min;
-        min.x -= bounds.size.x*leftPadding;
-        min.y -= bounds.size.y*bottomPadding;
+        min.x += bounds.size.x*leftPadding;
+        min.y += bounds.size.y*bottomPadding;
         // This widens the depth by 1 on each side, in the same way as the Expand in the UITexture
         // version.
         min.z--;
