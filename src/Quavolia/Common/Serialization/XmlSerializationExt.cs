@@ -87,10 +87,8 @@ namespace Quavolia.Common.Serialization {
 			List<T> items = new List<T> (outerNode.ChildNodes.Count);
 			if (preserveElementOrder) {
 				int nullIndices = 0;
-				// Indices are probed from 0 to the child count minus one. This works because
-				// indexed children never outnumber their highest index plus one; an index at or
-				// beyond the child count is never found.
-				for (int i = 0; i < outerNode.ChildNodes.Count; i++) {
+				// Indices are probed from 0 to the highest index written.
+				for (int i = 0, count = GetIndexedArrayLength (outerNode, elemName); i < count; i++) {
 					XmlNode currNode = outerNode.SelectSingleNode (string.Format ("{0}[@{1}=\"{2}\"]", elemName, kArrayIndexAttribute, i));
 					if (currNode == null) {
 						// A missing index becomes default(T) so later items keep their positions.
@@ -134,7 +132,7 @@ namespace Quavolia.Common.Serialization {
 			// default(T).
 			List<T?> items = new List<T?> (outerNode.ChildNodes.Count);
 			int nullIndices = 0;
-			for (int i = 0; i < outerNode.ChildNodes.Count; i++) {
+			for (int i = 0, count = GetIndexedArrayLength (outerNode, elemName); i < count; i++) {
 				XmlNode currNode = outerNode.SelectSingleNode (string.Format ("{0}[@{1}=\"{2}\"]", elemName, kArrayIndexAttribute, i));
 				if (currNode == null) {
 					items.Add (null);
@@ -148,6 +146,17 @@ namespace Quavolia.Common.Serialization {
 				items.RemoveRange (items.Count - nullIndices, nullIndices);
 
 			return items.ToArray ();
+		}
+
+		/// <summary>
+		/// One more than the highest index among the indexed children, so gaps before the last
+		/// element keep the later elements in place.
+		/// </summary>
+		private static int GetIndexedArrayLength (XmlNode outerNode, string elemName) {
+			int length = 0;
+			foreach (XmlNode node in outerNode.SelectNodes (string.Format ("{0}[@{1}]", elemName, kArrayIndexAttribute)))
+				length = Math.Max (length, node.Attributes [kArrayIndexAttribute].DeserializeInt32FromXml () + 1);
+			return length;
 		}
 
 		/// <summary>
