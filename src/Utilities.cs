@@ -1109,7 +1109,7 @@ public static class Utilities
         // Length 0 gives an empty string, and a negative length makes Enumerable.Repeat throw
         // ArgumentOutOfRangeException. Each character is drawn independently, so repeats are
         // allowed.
-        return new string(Enumerable.Repeat(Digits, length).Select(s => s[UnityEngine.Random.Range(0, s.Length - 1)]).ToArray());
+        return new string(Enumerable.Repeat(Digits, length).Select(s => s[UnityEngine.Random.Range(0, s.Length)]).ToArray());
     }
 
     /// <summary>
