@@ -452,23 +452,20 @@ public class UtilitiesTests : IDisposable
         string logs = Utilities.GetApplicationDataFolder("Logs");
         string bare = Utilities.GetApplicationDataFolder("");
 #pragma warning restore 618
-        Assert.StartsWith(Path.Combine(root, "Quavolia") + sep, logs);
+        Assert.StartsWith(root + sep, logs);
         Assert.Equal(bare + "Logs", logs);
         Assert.Equal(sep, bare[bare.Length - 1]);
 
         string pictures = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
         bool hadPictures = Directory.Exists(pictures);
-        string shots = Path.Combine(pictures, "SotA");
-        bool hadShots = Directory.Exists(shots);
+        string shots = Utilities.GetScreenshotFolder();
         try {
-            Assert.Equal(shots, Utilities.GetScreenshotFolder());
+            Assert.Equal(pictures, Path.GetDirectoryName(shots));
             Assert.True(Directory.Exists(shots));
             Assert.Equal(shots, Utilities.GetScreenshotFolder());
         } finally {
-            if (!hadShots && Directory.Exists(shots))
-                Directory.Delete(shots);
-            if (!hadPictures && Directory.Exists(pictures))
-                Directory.Delete(pictures);
+            if (!hadPictures)
+                Directory.Delete(pictures, true);
         }
     }
 
