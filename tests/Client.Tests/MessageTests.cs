@@ -134,6 +134,12 @@ public class MessageTests
         message.OpCode = 6;
         Assert.Equal(new byte[] { 0 }, message.CreateRequest().Parameters.Keys);
         context.ReturnToCache();
+
+        // Binary keys are copied into the bag as the digits "0" to "9", so a key of 10 throws.
+        message = NewMessage(out context);
+        var tooHigh = new Dictionary<byte, object> { { 0, 1L }, { 3, new Dictionary<byte, object> { { 10, "c" } } } };
+        Assert.Throws<IndexOutOfRangeException>(() => message.CreateFrom(new OperationResponse { Parameters = tooHigh }));
+        context.ReturnToCache();
     }
 
     [Theory]
