@@ -105,9 +105,12 @@ public class PresetTests : IDisposable
     {
         GlobalFontSettingsManager.LoadSettings();
         Assert.Equal("GlobalFontSettings", GlobalFontSettingsManager.Settings.name);
-        // The resource is empty, so the class defaults stand.
+        // The resource names the fonts and no colours, so the colour class defaults stand.
         Assert.Equal(NGUIText.ParseColor("FFE4A3"), TextColor.Cream.GetColor());
-        Assert.Null(SotAFont.Standard.GetFont());
+        Assert.Equal("Fonts_Fancy", SotAFont.Fancy.GetFont().name);
+        UILabel label = Component<UILabel>();
+        Asset<LabelSettings>("m_font", On<LabelSettings.FontSetting>("m_sotaFont", SotAFont.Fancy)).Apply(label);
+        Assert.Same(SotAFont.Fancy.GetFont(), label.trueTypeFont);
     }
 
     [Fact]

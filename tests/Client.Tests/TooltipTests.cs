@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 /// <summary>Jobs 9-11: tooltip texts, gender-keeping markup, accent- and case-insensitive comparison.</summary>
 public class TooltipTests : IDisposable
 {
-    // Class defaults of GlobalFontSettings (the resource is empty): Green, Red.
+    // Class defaults of GlobalFontSettings (the resource names no colours): Green, Red.
     const string Good = "00FF00", Bad = "FF0000";
 
     static readonly FieldInfo LanguageInstance = typeof(LanguageManager).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic);
