@@ -23,7 +23,7 @@ public class DataTests
         var plot = new PlotRef(new SceneId("Town", "Night"), new PlotId("p7"), user);
         var bag = new JSONPropertyBag
         {
-            { "name", "Ann \"A\"" }, { "count", 3 }, { "on", true },
+            { "name", "Ann \"A\"" }, { "count", 3 }, { "on", true }, { "initial", 'Z' },
             { "plot", plot },
             { "inv", new InventoryId(Hex24) },
             { "shelf", new VendorShelfItem { Id = user, Item = new JSONPropertyBag { { "n", 2 } }, Price = 90, ListingCharName = seller, TimeRemaining = new TimeSpan(1, 2, 3) } },
@@ -38,6 +38,7 @@ public class DataTests
         Assert.Equal("Ann \"A\"", back.GetValueAsString("name"));
         Assert.Equal(3, back.GetValueAsInt32("count"));
         Assert.True(back.GetValueAsBoolean("on"));
+        Assert.Equal('Z', back.GetValueAsChar("initial"));
         Assert.True(back.GetValueAsPlotRef("plot") == plot);
         Assert.Equal(new InventoryId(Hex24), back.GetValueAsInventoryId("inv"));
         var shelf = back.GetValueAsVendorShelfItem("shelf");
@@ -85,9 +86,10 @@ public class DataTests
 
         WithCulture("de-DE", () =>
         {
-            Assert.Equal("[9223372036854775807,0.1,1.5,1,\"\\u0001\",\"x\"]",
+            Assert.Equal("[9223372036854775807,0.1,1.5,1,\"\\u0001\",120]",
                 MiniJSON.jsonEncode(new object[] { long.MaxValue, 0.1f, 1.5, MerchantTransactionType.Purchase, "\u0001", 'x' }));
             Assert.Equal(0.1f, new JSONPropertyBag("{\"f\":0.1}").GetValueAsSingle("f"));
+            Assert.Equal(2.5, new JSONPropertyBag { { "s", "2.5" } }.GetValueAsNumber("s"));
         });
 
         var buffer = new char[4];

@@ -157,7 +157,7 @@ namespace Quavolia.Common.Network
                 return 0;
 
             if (v is string)
-                return double.Parse((string)v);
+                return double.Parse((string)v, CultureInfo.InvariantCulture);
 
             if (v is Double)
                 return (Double)v;

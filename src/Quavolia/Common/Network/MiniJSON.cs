@@ -33,8 +33,9 @@ namespace Quavolia.Common.Network
         /// <summary>
         /// Encodes a value as JSON text. Dictionaries become objects and other collections
         /// arrays; an IJSONSerializeHelper is written as its CreateJSONSerializableObject(), a
-        /// DataBuffer as an array of its bytes, enums and numbers as invariant-culture numbers,
-        /// and any other value as the string of its invariant-culture ToString().
+        /// DataBuffer as an array of its bytes, enums and numbers as invariant-culture numbers, a
+        /// char as the number of its code unit, and any other value as the string of its
+        /// invariant-culture ToString().
         /// </summary>
         public static string jsonEncode(object json)
         {
@@ -88,6 +89,10 @@ namespace Quavolia.Common.Network
                 case TypeCode.Decimal:
                     builder.Append(Convert.ToDecimal(value).ToString(CultureInfo.InvariantCulture));
                     return;
+                case TypeCode.Char:
+                    // TryGetValueAsChar reads a number back as its code unit, but not a string.
+                    builder.Append(((int)Convert.ToChar(value)).ToString(CultureInfo.InvariantCulture));
+                    return;
                 case TypeCode.Single:
                     // "R" keeps every digit needed to read the same value back.
                     builder.Append(Convert.ToSingle(value).ToString("R", CultureInfo.InvariantCulture));
@@ -126,7 +131,7 @@ namespace Quavolia.Common.Network
                 return;
             }
 
-            // Ids, TimeSpan, DateTime, char and the like are read back from their string form.
+            // Ids, TimeSpan, DateTime and the like are read back from their string form.
             SerializeString(Convert.ToString(value, CultureInfo.InvariantCulture), builder);
         }
 
