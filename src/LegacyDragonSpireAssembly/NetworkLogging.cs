@@ -150,7 +150,7 @@ namespace LegacyDragonSpireAssembly
                     condition = condition + " " + stackTrace;
 
                 // No newlines in debug messages, because they are used as field delimiter
-                condition = condition.Replace("\r\n", "\t");
+                condition = condition.Replace("\r\n", "\t").Replace("\n", "\t");
 
                 // Avoid logging 2 consecutive identical messages / errors
                 if (condition == _prevCondition)

@@ -173,7 +173,7 @@ public class LoggingTests : IDisposable
         CreateNetworkLogging();
         Frames();
         var first = new Exception("first\r\nline");
-        var second = new Exception("second");
+        var second = new Exception("second\nline");
         Debug.LogError("plain error");
         Debug.LogException(first);
         Debug.LogException(first);
@@ -184,7 +184,7 @@ public class LoggingTests : IDisposable
         var sent = ServerLogs("Exception");
         Assert.Equal(3, sent.Count);
         Assert.StartsWith("System.Exception: first\tline", sent[0]);
-        Assert.StartsWith("System.Exception: second", sent[1]);
+        Assert.StartsWith("System.Exception: second\tline", sent[1]);
         Assert.Equal(sent[0], sent[2]);
         Assert.DoesNotContain("plain error", LoggingServer.Instance.Logs.Select(l => l.Message));
     }
