@@ -35,7 +35,8 @@ namespace MonoTorrent.Client {
     }
 
     public void Register(TorrentManager manager) {
-      if (m_torrents.Contains(manager))
+      string infoHash = manager.Torrent.InfoHash.ToString();
+      if (m_torrents.Exists(registered => registered.Torrent.InfoHash.ToString() == infoHash))
         throw new TorrentException("A manager for this torrent has already been registered");
       m_torrents.Add(manager);
     }

@@ -123,7 +123,9 @@ public class DownloadTests : IDisposable
         var path = WriteTorrent(TorrentsPath, "old.torrent", "old.bin", 5);
         File.WriteAllText(Path.Combine(TorrentsPath, "notes.txt"), "not a torrent");
         manager.SeedOldTorrents();
+        manager.SeedOldTorrents();
         Assert.Null(manager.WatchedTorrent);
+        Assert.Equal(useBitTorrent ? 1 : 0, m_logs.FindAll(l => l == "Starting torrent manager for old.bin").Count);
         Assert.True(manager.AddTorrent(path));
         Assert.Equal(useBitTorrent, m_logs.Contains("AddTorrent torrent old.bin already added."));
     }
