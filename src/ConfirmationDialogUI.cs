@@ -182,7 +182,8 @@ public class ConfirmationDialogUI : DialogUI
 			callback();
 		}
 
-		if (closeOnSubmitOrCancel) {
+		// As in Confirm, a dialog that a callback reopened stays open.
+		if (closeOnSubmitOrCancel && m_resolved) {
 			Hide();
 		}
 	}

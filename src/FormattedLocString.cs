@@ -11,7 +11,7 @@ public struct FormattedLocString : ILocString
 
     private readonly ILocString Source;
 
-    private static float _lastExceptionLoggedTime;
+    private static float _lastExceptionLoggedTime = float.NegativeInfinity;
 
     public FormattedLocString(string Text, ILocString Source)
     {

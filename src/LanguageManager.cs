@@ -67,7 +67,9 @@ public class LanguageManager
 	    if (m_instance == null)
 	    {
 	      m_instance = new LanguageManager();
-	      m_instance.LoadResources();
+	      // Outside play mode the constructor has already loaded them.
+	      if (Application.isPlaying)
+	        m_instance.LoadResources();
 	    }
 	    return m_instance;
 	  }

@@ -365,6 +365,13 @@ internal class MonoTorrentManager {
       return;
     }
 
+    // Nothing uses the engine after this, and UPnP stops with it; Start sets both up again.
+    m_torrentsEnabled = false;
+    m_uPnPTimer.Dispose();
+    NatUtility.DeviceFound -= NatUtility_DeviceFound;
+    NatUtility.DeviceLost -= NatUtility_DeviceLost;
+    NatUtility.StopDiscovery();
+
     // Each torrent gets at most one 250 ms wait to reach Stopped before the loop moves on; the
     // state is not checked again.
     for (int i = 0; i < m_torrents.Count; i++) {

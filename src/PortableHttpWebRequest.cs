@@ -59,7 +59,9 @@ public class PortableHttpWebRequest : HttpWebRequest
 
     public override WebResponse EndGetResponse(IAsyncResult asyncResult)
     {
-        return new PortableHttpWebResponse(www.bytes);
+        PortableHttpWebResponse response = new PortableHttpWebResponse(www.bytes);
+        www.Dispose();
+        return response;
     }
 
 }

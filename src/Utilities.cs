@@ -393,15 +393,15 @@ public static class Utilities
         // Store original localToWorldMatrix and rotation
         Matrix4x4 tempMatrix = testCollider.transform.localToWorldMatrix;
         // tempMatrix is taken before the rotation reset, so the returned points still follow the
-        // collider's real rotation; the reset only affects the extents read below. The rotation
-        // has to be restored before returning, or the object stays unrotated.
+        // collider's real rotation. The rotation has to be restored before returning, or the
+        // object stays unrotated.
         Quaternion tempRotation = testCollider.transform.rotation;
 
         // Assign identity to rotation (don't care about how much the collider is rotated)
         testCollider.transform.rotation = Quaternion.identity;
 
-        // Store the half size of the collider
-        Vector3 halfSize = testCollider.bounds.extents;
+        // Store the half size of the collider, in local space: tempMatrix applies the scale
+        Vector3 halfSize = testCollider.size * 0.5f;
 
         // Assign Each Vertex (Origin is the top-front-left corner, vertices marked in ASCII art above)    NOTE: We use X = kEdgeThreshold * X because we want all boundary points to be found within the collider
         positions[0] = tempMatrix.MultiplyPoint3x4(halfSize + testCollider.center);
@@ -460,8 +460,8 @@ public static class Utilities
         // Assign identity to rotation (don't cart about how much the collider is rotated)
         testCollider.transform.rotation = Quaternion.identity;
 
-        // Store the half size of the collider
-        Vector3 halfSize = testCollider.bounds.extents;
+        // Store the half size of the collider, in local space: tempMatrix applies the scale
+        Vector3 halfSize = testCollider.size * 0.5f;
 
         // Assign Each Vertex (Origin is the top-front-left corner, vertices marked in ASCII art above)    NOTE: We use X = kEdgeThreshold * X because we want all boundary points to be found within the collider
         positions[0] = tempMatrix.MultiplyPoint3x4(halfSize + testCollider.center);

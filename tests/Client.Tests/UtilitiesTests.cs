@@ -159,6 +159,10 @@ public class UtilitiesTests : IDisposable
         var bottom = Utilities.GetColliderBottomPositions(box);
         Assert.Equal(4, bottom.Length);
         Assert.All(bottom, p => Assert.Equal(-1f, p.y));
+
+        box.transform.localScale = new Vector3(2f, 2f, 2f);
+        Near(new Vector3(4f, 2f, 4f), Utilities.GetColliderVertexPositions(box)[0]);
+        Assert.All(Utilities.GetColliderBottomPositions(box), p => Assert.Equal(-2f, p.y));
     }
 
     [Fact]
