@@ -27,8 +27,10 @@ public struct LocId
 
   public override bool Equals(object obj)
   {
-    // Comparing with anything that is not a LocId throws InvalidCastException, and null throws as
-    // well.
+    if (!(obj is LocId))
+    {
+      return false;
+    }
     var other = (LocId)obj;
     return Id == other.Id;
   }

@@ -40,6 +40,10 @@ public struct LocString : ILocString
 
   public override bool Equals(object obj)
   {
+    if (!(obj is LocString))
+    {
+      return false;
+    }
     var other = (LocString)obj;
     return this == other;
   }
@@ -191,8 +195,11 @@ public class NameWithGenderString : ILocString, Quavolia.Common.LocStringFormatt
 
   public override bool Equals(object obj)
   {
-    // A value of another type throws InvalidCastException, and null throws a
-    // NullReferenceException. Plural is left out of equality.
+    // null and values of other types are not equal. Plural is left out of equality.
+    if (!(obj is NameWithGenderString))
+    {
+      return false;
+    }
     var other = (NameWithGenderString)obj;
     return Name == other.Name && Gender == other.Gender;
   }
@@ -240,6 +247,10 @@ public struct UserContentString : ILocString
 
   public override bool Equals(object obj)
   {
+    if (!(obj is UserContentString))
+    {
+      return false;
+    }
     var other = (UserContentString)obj;
     return Text == other.Text;
   }
@@ -289,6 +300,10 @@ public struct NotLocalizedString : ILocString
 
   public override bool Equals(object obj)
   {
+    if (!(obj is NotLocalizedString))
+    {
+      return false;
+    }
     var other = (NotLocalizedString)obj;
     return Text == other.Text;
   }
@@ -342,6 +357,10 @@ public struct NeedsLocalizationString : ILocString
 
   public override bool Equals(object obj)
   {
+    if (!(obj is NeedsLocalizationString))
+    {
+      return false;
+    }
     var other = (NeedsLocalizationString)obj;
     return Text == other.Text;
   }
@@ -384,6 +403,10 @@ public class LoadedFromAssetString : ILocString
 
   public override bool Equals(object obj)
   {
+    if (!(obj is LoadedFromAssetString))
+    {
+      return false;
+    }
     var other = (LoadedFromAssetString)obj;
     return Text == other.Text;
   }

@@ -255,6 +255,8 @@ namespace LegacyDragonSpireAssembly
 
         protected void OnDestroy()
         {
+            Application.logMessageReceived -= LogCallbackThreaded;
+
             // Make PhotonPeer stop its thread
             if(_peer != null && _peer.PeerState != PeerStateValue.Disconnected)
                 _peer.StopThread();
@@ -484,6 +486,7 @@ namespace LegacyDragonSpireAssembly
             {
                 string strError = string.Format("Received error response \"{0}\" for message={1}", operationResponse.DebugMessage, pm);
                 _log.Warn(strError);
+                cacheContext.ReturnToCache();
                 return;
             }
 

@@ -114,6 +114,12 @@ namespace Quavolia
             if (this.updateRoutine == null)
             {
                 this.updateRoutine = this.parent.StartCoroutine(this.Update());
+                // Update runs to its first wait at once; if the stack already drained, it has
+                // ended and the next starting frame needs a new routine.
+                if (this.callStack.Count == 0)
+                {
+                    this.updateRoutine = null;
+                }
             }
 
             return Frame;

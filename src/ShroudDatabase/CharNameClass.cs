@@ -23,13 +23,17 @@ namespace ShroudDatabase
 
 		public override int GetHashCode()
 		{
-			// A null Id falls back to the object hash, so two distinct instances with null Ids
-			// will usually hash differently.
-			return this.Id != null ? this.Id.GetHashCode() : base.GetHashCode();
+			// A null Id hashes as 0, so all wrappers with null Ids, which compare equal, hash alike.
+			return this.Id != null ? this.Id.GetHashCode() : 0;
 		}
 
 		public override bool Equals( object obj )
 		{
+			// null stays comparable, as a wrapper with a null Id; any other type is not equal.
+			if (obj != null && !(obj is CharNameClass))
+			{
+				return false;
+			}
 			CharNameClass cnc = (CharNameClass)obj;
 			return EqualsInternal( this, cnc );
 		}

@@ -69,6 +69,10 @@ namespace ShroudDatabase
 
 		public override bool Equals( object obj )
 		{
+			if (!(obj is FullName))
+			{
+				return false;
+			}
 			// Equality is exact and case-sensitive.
 			return (FullName)obj == this;
 		}

@@ -32,10 +32,9 @@ namespace ShroudDatabase
         /// </summary>
         public override int GetHashCode() { return (Id != null) ? Id.GetHashCode() : base.GetHashCode(); }
         /// <summary>
-        /// The cast throws on null or any object that is not a PlotId, so Equals(null) raises
-        /// rather than returning false.
+        /// null and objects that are not a PlotId are not equal.
         /// </summary>
-        public override bool Equals(object obj) { return ((PlotId)obj).Id == Id; }
+        public override bool Equals(object obj) { return (obj is PlotId) && ((PlotId)obj).Id == Id; }
 
         /// <summary>
         /// Serialises as the bare string, so the read helpers below must accept a string as well as
@@ -81,14 +80,16 @@ namespace ShroudDatabase
         }
 
         public override int GetHashCode() {
-            return Id != null ? Id.GetHashCode() : base.GetHashCode();
+            return Id != null ? Id.GetHashCode() : 0;
         }
 
         /// <summary>
-        /// The cast throws for objects of other types. A null argument is accepted and equals an
+        /// Objects of other types are not equal. A null argument is accepted and equals an
         /// instance whose Id is null.
         /// </summary>
         public override bool Equals(object obj) {
+            if (obj != null && !(obj is PlotIdClass))
+                return false;
             return EqualsInternal(this, (PlotIdClass)obj);
         }
 
@@ -160,9 +161,8 @@ namespace Quavolia.Common.Network
             }
             else if (objValue is string)
             {
-                // A string here is wrapped as is, so "" gives an id holding "", which is not
-                // Empty. Parse is used for list items instead.
-                value = new ShroudDatabase.PlotId((string)objValue);
+                // Parsed as list items are, so "" gives Empty.
+                value = ShroudDatabase.PlotId.Parse((string)objValue);
                 return true;
             }
             else if (objValue is ShroudDatabase.PlotId)

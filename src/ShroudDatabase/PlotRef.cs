@@ -27,9 +27,9 @@ namespace ShroudDatabase
         public override string ToString() { return PlotRefExt.Serialize(this); }
 
         /// <summary>
-        /// The cast throws for objects of other types. A null argument compares false.
+        /// null and objects of other types compare false.
         /// </summary>
-        public override bool Equals(object obj) { return EqualsInternal(this, (PlotRef)obj); }
+        public override bool Equals(object obj) { return EqualsInternal(this, obj as PlotRef); }
         public override int GetHashCode() {
             // XOR of the parts means swapped equal hashes cancel. Equality still checks each
             // field.

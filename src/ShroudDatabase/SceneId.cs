@@ -67,7 +67,8 @@ namespace ShroudDatabase
         }
 
         public override bool Equals(object obj) {
-            // The unboxing cast throws on null or another type.
+            if (!(obj is SceneId))
+                return false;
             return EqualsInternal(this, (SceneId)obj);
         }
 
@@ -116,9 +117,11 @@ namespace ShroudDatabase
         /// </summary>
         public override string ToString() { return Id; }
 
-        public override int GetHashCode() { return Id != null ? Id.GetHashCode() : base.GetHashCode(); }
+        public override int GetHashCode() { return Id != null ? Id.GetHashCode() : 0; }
 
         public override bool Equals(object obj) {
+            if (obj != null && !(obj is SceneIdClass))
+                return false;
 			return EqualsInternal(this, (SceneIdClass)obj);
 		}
 

@@ -240,6 +240,16 @@ public class CoroutineTests : IDisposable
         Assert.Empty(console);
     }
 
+    [Fact]
+    public void ThreadStartsAgainAfterAStartingFrameThatEndedAtOnce()
+    {
+        var thread = new CooperativeThread(host);
+        thread.SetStartingFrame(Frame("first").Start(Steps("first", 0)));
+        thread.SetStartingFrame(Frame("second").Start(Steps("second", 1)));
+        EngineHost.Step(0.1f);
+        Assert.Equal(new[] { "first end", "first:complete", "second1", "second end", "second:complete" }, log);
+    }
+
     private IEnumerator StopsItself(TrackedCoroutine routine)
     {
         log.Add("a");

@@ -198,7 +198,7 @@ public class DataTests
         Assert.False(bag.TryGetValueAsCharName("cn2", out cn));
         Assert.Equal(CharacterGender.Female, bag.GetValueAsCharName("cnc").Gender);
 
-        Assert.False(bag.GetValueAsPlotId("emptyPlot") == PlotId.Empty);
+        Assert.True(bag.GetValueAsPlotId("emptyPlot") == PlotId.Empty);
         Assert.Equal(new[] { PlotId.Empty, new PlotId("p1"), PlotId.Empty }, bag.GetValueAsPlotIdArray("plots"));
         Assert.Equal(PlotId.Empty, bag.GetValueAsNullablePlotId("emptyPlot").Value);
 
@@ -226,6 +226,7 @@ public class DataTests
         Assert.Matches("^[0-9a-f]{24}$", id.Id);
         Assert.InRange(DateTimeOffset.UtcNow.ToUnixTimeSeconds() - Convert.ToInt64(id.Id.Substring(0, 8), 16), 0, 5);
         Assert.Equal(id.Id, ((ObjectId)id).Id);
+        Assert.False(((ObjectId)id).Equals(null) || ((ObjectId)id).Equals(id.Id));
 
         var plot = new PlotRef(SceneId.Parse("Town/Night"), PlotId.Parse("p7"), id);
         Assert.Equal(plot, PlotRefExt.Parse(plot.ToString()));
@@ -255,6 +256,15 @@ public class DataTests
             Assert.Equal(Convert.ToUInt32(a.Substring(16), 16) + 1, Convert.ToUInt32(b.Substring(16), 16));
         }
         Assert.True(default(MongoObjectId) == MongoObjectId.Empty && default(ObjectId) == ObjectId.Empty);
+
+        // Two threads at once still get distinct, whole ids.
+        var ids = new System.Collections.Concurrent.ConcurrentBag<string>();
+        ThreadStart many = () => { for (int i = 0; i < 20000; i++) ids.Add(InventoryId.GenerateNewId().Id); };
+        var other = new Thread(many);
+        other.Start();
+        many();
+        other.Join();
+        Assert.Equal(40000, new System.Collections.Generic.HashSet<string>(ids).Count);
     }
 
     [Theory]

@@ -189,6 +189,11 @@ public class MessageTests
         Assert.NotSame(buffer, bigger);
         Assert.True(bigger.Capacity > buffer.Capacity);
         again.ReturnToCache();
+
+        // A pooled message that another context takes belongs to that context.
+        var other = new PortMessage.CacheContext();
+        Assert.Same(other, other.AllocPortMessage().Context);
+        other.ReturnToCache();
     }
 
     [Fact]

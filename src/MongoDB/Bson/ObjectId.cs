@@ -53,7 +53,10 @@ namespace MongoDB.Bson
 
         public override bool Equals(object obj)
         {
-            // Direct cast, so passing null or a non-ObjectId throws instead of returning false.
+            if (!(obj is ObjectId))
+            {
+                return false;
+            }
             ObjectId objectId = (ObjectId) obj;
             return Id == objectId.Id;
         }

@@ -33,7 +33,7 @@ internal class PortMessage
 	public long OpCode;
 	public JSONPropertyBag Parameters;
 	public Dictionary<byte, object> BinaryParameters;
-	public readonly CacheContext Context;
+	public CacheContext Context;
 
 	/// <summary>
 	/// Tracks every pooled object taken for one message, so that ReturnToCache can give them all
@@ -110,6 +110,8 @@ internal class PortMessage
 			var msg = PortMessage.PortMessageCache.GetObject();
 			if (msg == null)
 				msg = new PortMessage(this);
+			// A pooled message may come from another context; it now belongs to this one.
+			msg.Context = this;
 			msg.BinaryParameters = null;
 			msg.Parameters = null;
 			msg.OpCode = 0;

@@ -1688,7 +1688,8 @@ namespace Quavolia.Common.Network
             {
                 PropertyInfo property = properties[i];
                 MethodInfo getMethod = property.GetGetMethod();
-                if (getMethod != null)
+                // Indexers take arguments, so they are skipped.
+                if (getMethod != null && getMethod.GetParameters().Length == 0)
                 {
                     bag[property.Name] = getMethod.Invoke(obj, null);
                 }
@@ -1781,7 +1782,8 @@ namespace Quavolia.Common.Network
                         // sharing it sees the merge. A null inside the incoming nested bag removes
                         // that nested key. Deeper levels are replaced whole, not merged.
                         JSONPropertyBag bag = GetValue(pair.Key) as JSONPropertyBag;
-                        if (bag != null)
+                        // A bag shared with values, as after a shallow Clone, already holds them.
+                        if (bag != null && !object.ReferenceEquals(bag, pair.Value))
                         {
                             bag.SetProperties(pair.Value as JSONPropertyBag);
                             continue;
@@ -1789,7 +1791,7 @@ namespace Quavolia.Common.Network
                     }
                     {
                         // Reached when the incoming value is not a bag, or when this bag has no
-                        // nested bag at that key. The old value is replaced outright.
+                        // other nested bag at that key. The old value is replaced outright.
                         this[pair.Key] = pair.Value;
                     }
                 }
@@ -2032,7 +2034,7 @@ namespace Quavolia.Common.Network
 
         bool ICollection<KeyValuePair<string, object>>.Contains(KeyValuePair<string, object> item)
         {
-            return m_properties.ContainsKey(item.Key) && GetValue(item.Key) == item.Value;
+            return m_properties.ContainsKey(item.Key) && object.Equals(GetValue(item.Key), item.Value);
         }
 
         void ICollection<KeyValuePair<string, object>>.CopyTo(KeyValuePair<string, object>[] array, int arrayIndex)
@@ -2050,7 +2052,7 @@ namespace Quavolia.Common.Network
 
         bool ICollection<KeyValuePair<string, object>>.Remove(KeyValuePair<string, object> item)
         {
-            return m_properties.Remove(item.Key);
+            return ((ICollection<KeyValuePair<string, object>>)this).Contains(item) && m_properties.Remove(item.Key);
         }
 
         public IEnumerator<KeyValuePair<string, object>> GetEnumerator()

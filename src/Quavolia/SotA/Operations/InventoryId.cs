@@ -99,27 +99,30 @@ namespace Quavolia.SotA.Operations
         /// <returns>A new id.</returns>
         public static InventoryId GenerateNewId()
         {
-            // Every call writes into the one shared builder; only the time and counter positions
-            // are rewritten, the machine bytes stay from CreateBuilder.
+            // Every call writes into the one shared builder, under its lock; only the time and
+            // counter positions are rewritten, the machine bytes stay from CreateBuilder.
             var builder = _Builder;
 
-            // Layout in hex chars: 0-7 timestamp, 8-15 machine, 16-23 counter, each byte most
-            // significant first.
-            var timestamp = DateTimeToUnixTimestamp(DateTime.UtcNow);
-            InsertByteToBuffer(builder, 0, (byte)(timestamp >> (3 * 8)));
-            InsertByteToBuffer(builder, 2, (byte)(timestamp >> (2 * 8)));
-            InsertByteToBuffer(builder, 4, (byte)(timestamp >> (1 * 8)));
-            InsertByteToBuffer(builder, 6, (byte)(timestamp >> (0 * 8)));
+            lock (builder)
+            {
+                // Layout in hex chars: 0-7 timestamp, 8-15 machine, 16-23 counter, each byte most
+                // significant first.
+                var timestamp = DateTimeToUnixTimestamp(DateTime.UtcNow);
+                InsertByteToBuffer(builder, 0, (byte)(timestamp >> (3 * 8)));
+                InsertByteToBuffer(builder, 2, (byte)(timestamp >> (2 * 8)));
+                InsertByteToBuffer(builder, 4, (byte)(timestamp >> (1 * 8)));
+                InsertByteToBuffer(builder, 6, (byte)(timestamp >> (0 * 8)));
 
-            // Interlocked gives each caller a distinct counter value; the cast to uint lets it
-            // wrap past int.MaxValue without breaking the four-byte split.
-            var increment = (uint)Interlocked.Increment(ref _Counter);
-            InsertByteToBuffer(builder, 16, (byte)(increment >> (3 * 8)));
-            InsertByteToBuffer(builder, 18, (byte)(increment >> (2 * 8)));
-            InsertByteToBuffer(builder, 20, (byte)(increment >> (1 * 8)));
-            InsertByteToBuffer(builder, 22, (byte)(increment >> (0 * 8)));
+                // Interlocked gives each caller a distinct counter value; the cast to uint lets it
+                // wrap past int.MaxValue without breaking the four-byte split.
+                var increment = (uint)Interlocked.Increment(ref _Counter);
+                InsertByteToBuffer(builder, 16, (byte)(increment >> (3 * 8)));
+                InsertByteToBuffer(builder, 18, (byte)(increment >> (2 * 8)));
+                InsertByteToBuffer(builder, 20, (byte)(increment >> (1 * 8)));
+                InsertByteToBuffer(builder, 22, (byte)(increment >> (0 * 8)));
 
-            return new InventoryId(builder.ToString());
+                return new InventoryId(builder.ToString());
+            }
         }
 
         /// <summary>
