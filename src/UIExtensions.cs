@@ -119,21 +119,21 @@ public static class UIExtensions {
             throw new ArgumentNullException("camera");
         }
 
-        var topLeft = Vector3.zero;
+        var bottomLeft = Vector3.zero;
         // Screen coordinates run from (0, 0) to (Screen.width, Screen.height). These two points
         // are opposite corners of the screen.
-        var bottomRight = new Vector3(Screen.width, Screen.height);
+        var topRight = new Vector3(Screen.width, Screen.height);
 
         // A screen point with z = 0 is projected at zero distance from the camera. With a
         // perspective camera, both corners would land on the same point, so the result is
         // meaningful only for an orthographic camera.
-        topLeft = transform.InverseTransformPoint(camera.ScreenToWorldPoint(topLeft));
-        bottomRight = transform.InverseTransformPoint(camera.ScreenToWorldPoint(bottomRight));
+        bottomLeft = transform.InverseTransformPoint(camera.ScreenToWorldPoint(bottomLeft));
+        topRight = transform.InverseTransformPoint(camera.ScreenToWorldPoint(topRight));
 
         // Starting from one point with zero size and encapsulating the other gives correct min and
         // max values even if the local transform flips or rotates the corners.
-        var bounds = new Bounds(topLeft, Vector3.zero);
-        bounds.Encapsulate(bottomRight);
+        var bounds = new Bounds(bottomLeft, Vector3.zero);
+        bounds.Encapsulate(topRight);
 
         return bounds;
     }
