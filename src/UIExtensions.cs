@@ -431,11 +431,9 @@ public static class UIExtensions {
     public static string ToHexString(this Color32 color) {
         // "X2" gives two uppercase hex digits with a leading zero, so a channel value of 10
         // becomes "0A". The result is always six characters, and alpha is never included.
-        string hex = color.r.ToString("X2")
-                     + color.g.ToString("X2")
-                     + color.b.ToString("X2");
-
-        return hex;
+        return color.r.ToString("X2")
+               + color.g.ToString("X2")
+               + color.b.ToString("X2");
     }
     #endregion
 
