@@ -335,13 +335,13 @@ public static class UIExtensions {
         var spriteRect = new Rect(spriteData.x, spriteData.y, spriteData.width, spriteData.height);
         
         // calculate the sprites padded area as a percentage
-        float topPadding = (float) spriteData.paddingTop/spriteRect.height;
+        float topPadding = spriteData.paddingTop/spriteRect.height;
         // Padding is expressed as a fraction of the trimmed sprite's size. For example,
         // paddingBottom 4 on a sprite 64 pixels tall gives 0.0625. A sprite rect of zero width or
         // height divides by zero.
-        float bottomPadding = (float) spriteData.paddingBottom/spriteRect.height;
-        float leftPadding = (float) spriteData.paddingLeft/spriteRect.width;
-        float rightPadding = (float) spriteData.paddingRight/spriteRect.width;
+        float bottomPadding = spriteData.paddingBottom/spriteRect.height;
+        float leftPadding = spriteData.paddingLeft/spriteRect.width;
+        float rightPadding = spriteData.paddingRight/spriteRect.width;
 
         // calculate the padded world bounds
         var min = bounds.min;
