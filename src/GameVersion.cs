@@ -10,7 +10,7 @@ public class GameVersion
     {
         get
         {
-            return 121;
+            return BUILD;
         }
     }
 
@@ -18,7 +18,7 @@ public class GameVersion
     {
         get
         {
-            return string.Format("{0}.{1}", 0, 121);
+            return string.Format("{0}.{1}", MAJOR, BUILD);
         }
     }
 
