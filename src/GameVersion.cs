@@ -24,9 +24,7 @@ public class GameVersion
 
     public static string GetFullVersionString()
     {
-        string str1 = "SotA.EarlyAccess.";
-        string str2 = GameVersion.Platform;
-        string str3 = str1 + str2 + "." +
+        string str3 = "SotA.EarlyAccess." + GameVersion.Platform + "." +
             GameVersion.Bit + "." +
             GameVersion.Build + ".Date." +
             GameVersion.Date;
