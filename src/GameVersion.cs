@@ -24,7 +24,7 @@ public class GameVersion
 
     public static string GetFullVersionString()
     {
-        string str3 = "SotA.EarlyAccess." + GameVersion.Platform + "." +
+        string versionString = "SotA.EarlyAccess." + GameVersion.Platform + "." +
             GameVersion.Bit + "." +
             GameVersion.Build + ".Date." +
             GameVersion.Date;
@@ -32,10 +32,10 @@ public class GameVersion
         // A build number of zero yields an empty version string.
         if (Build.ToString() == "0")
         {
-            str3 = string.Empty;
+            versionString = string.Empty;
         }
 
-        return str3;
+        return versionString;
     }
 
     public static string Date
