@@ -24,7 +24,7 @@ internal static class GameLoggingManager
     /// </summary>
     internal static void LogEvent(string message, LogType logType)
     {
-        if (!(_networkLogging != null))
+        if (_networkLogging == null)
             return;
         _networkLogging.LogEvent(message, logType);
     }
