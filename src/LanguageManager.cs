@@ -49,7 +49,7 @@ public class LanguageManager
       if (m_language == Language.None)
         m_language = Language.English;
       m_externalPartner = StartingPartner;
-      PortDebug.LogFormat("LanguageManager: Setting Language={0}, Partner={1}", (object) m_language, (object) m_externalPartner);
+      PortDebug.LogFormat("LanguageManager: Setting Language={0}, Partner={1}", m_language, m_externalPartner);
       m_cultureForLocalizedText = CultureInfo.GetCultureInfo(GetLanguageCode(m_language));
       // During play, resources load only through Instance, so the singleton path is the only
       // loader at runtime; outside play mode the constructor loads them itself.
@@ -162,7 +162,7 @@ public class LanguageManager
 	  // out on screen. For example, "Sword" becomes "?Sword?".
 	  if (locString.Id == LocId.Empty || locString.LocMode == SerializedLocString.Mode.FieldNotUsed)
 	  {
-	    return string.Format("?{0}?", (object) locString.UnlocalizedText);
+	    return string.Format("?{0}?", locString.UnlocalizedText);
 	  }
 	  if (locString.LocMode == SerializedLocString.Mode.DoNotLocalize)
 	  {
