@@ -37,7 +37,7 @@ public struct LocId
 
   public override int GetHashCode()
   {
-    return (Id as object ?? String.Empty).GetHashCode();
+    return (Id ?? String.Empty).GetHashCode();
   }
 
   public static bool operator ==(LocId lhs, LocId rhs) { return lhs.Id == rhs.Id; }

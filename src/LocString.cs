@@ -57,7 +57,7 @@ public struct LocString : ILocString
     {
       return LocId.GetHashCode();
     }
-    return (Text as object ?? String.Empty).GetHashCode();
+    return (Text ?? String.Empty).GetHashCode();
   }
 
   public string LocalizedText
@@ -206,7 +206,7 @@ public class NameWithGenderString : ILocString, Quavolia.Common.LocStringFormatt
 
   public override int GetHashCode()
   {
-    return (Name as object ?? String.Empty).GetHashCode();
+    return (Name ?? String.Empty).GetHashCode();
   }
 
   public static implicit operator string(NameWithGenderString locString) { return locString != null ? locString.Name : null; }
@@ -257,7 +257,7 @@ public struct UserContentString : ILocString
 
   public override int GetHashCode()
   {
-    return (Text as object ?? String.Empty).GetHashCode();
+    return (Text ?? String.Empty).GetHashCode();
   }
 
   public static implicit operator string(UserContentString locString) { return locString.Text; }
@@ -310,7 +310,7 @@ public struct NotLocalizedString : ILocString
 
   public override int GetHashCode()
   {
-    return (Text as object ?? String.Empty).GetHashCode();
+    return (Text ?? String.Empty).GetHashCode();
   }
 
   public static implicit operator string(NotLocalizedString locString) { return locString.Text; }
@@ -367,7 +367,7 @@ public struct NeedsLocalizationString : ILocString
 
   public override int GetHashCode()
   {
-    return (Text as object ?? String.Empty).GetHashCode();
+    return (Text ?? String.Empty).GetHashCode();
   }
 
   public static implicit operator string(NeedsLocalizationString locString) { return locString.Text; }
@@ -413,7 +413,7 @@ public class LoadedFromAssetString : ILocString
 
   public override int GetHashCode()
   {
-    return (Text as object ?? String.Empty).GetHashCode();
+    return (Text ?? String.Empty).GetHashCode();
   }
 
   public static implicit operator string(LoadedFromAssetString locString) { return locString != null ? locString.LocalizedText : null; }
