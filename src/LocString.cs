@@ -159,13 +159,13 @@ public class NameWithGenderString : ILocString, Quavolia.Common.LocStringFormatt
 
   public NameWithGenderString(LocString Name, ShroudDatabase.CharacterGender Gender)
   {
-    this.Name = LocStringExt.GetLocalizedText((ILocString) Name);
+    this.Name = LocStringExt.GetLocalizedText(Name);
     this.Gender = Gender;
   }
 
   public NameWithGenderString(FormattedLocString Name, ShroudDatabase.CharacterGender Gender)
   {
-    this.Name = LocStringExt.GetLocalizedText((ILocString) Name);
+    this.Name = LocStringExt.GetLocalizedText(Name);
     this.Gender = Gender;
   }
 
@@ -173,7 +173,7 @@ public class NameWithGenderString : ILocString, Quavolia.Common.LocStringFormatt
   {
     if (Gender == null)
       throw new ArgumentNullException("Gender");
-    this.Name = LocStringExt.GetLocalizedText((ILocString) Name);
+    this.Name = LocStringExt.GetLocalizedText(Name);
     this.Gender = (ShroudDatabase.CharacterGender)Gender.Gender;
     this.Plural = Gender.Plural;
   }
