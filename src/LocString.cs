@@ -67,8 +67,7 @@ public struct LocString : ILocString
       // Outside play mode the source text is returned, so the editor never creates the singleton.
       if (!UnityEngine.Application.isPlaying)
         return Text;
-      var localizedText = LanguageManager.Instance.GetLocalizedText(this);
-      return localizedText;
+      return LanguageManager.Instance.GetLocalizedText(this);
     }
   }
 

@@ -123,9 +123,7 @@ public class SerializedLocString : ISerializationCallbackReceiver
                 var localizedManager = LanguageManager.Instance;
                 // In play mode the LanguageManager decides the text, so the unlocalized text is
                 // not used directly here.
-                var localized = localizedManager.GetLocalizedText(this);
-
-                return localized;
+                return localizedManager.GetLocalizedText(this);
             }
             else
             {
