@@ -64,7 +64,7 @@ public class DialogUI : MonoBehaviour
 	public void Show()
 	{
 		// Coroutines need an active object; an inactive dialog only logs a warning.
-		if ((this).gameObject.activeInHierarchy == true) {
+		if (gameObject.activeInHierarchy == true) {
 			_showSequenceRoutine = _showSequenceRoutine ?? new TrackedCoroutine(this);
 			if (_showSequenceRoutine.IsRunning) {
 				return;
@@ -87,7 +87,7 @@ public class DialogUI : MonoBehaviour
 
 	public void Hide()
 	{
-		if (gameObject != null && (this).gameObject.activeInHierarchy == true) {
+		if (gameObject != null && gameObject.activeInHierarchy == true) {
 			_hideSequenceRoutine = _hideSequenceRoutine ?? new TrackedCoroutine(this);
 			if (_hideSequenceRoutine.IsRunning) {
 				return;
