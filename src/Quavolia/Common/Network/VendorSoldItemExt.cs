@@ -88,7 +88,7 @@ namespace Quavolia.Common.Network
 				Item = Bag.GetValueAsJSONPropertyBag(kItemKey),
 				Proceeds = Bag.GetValueAsInt32(kProceedsKey),
 				BuyerName = Bag.GetValueAsString(kBuyerNameKey),
-				Kind = Bag.GetValueAsEnum<VendorSoldItem.eKind>("k")
+				Kind = Bag.GetValueAsEnum<VendorSoldItem.eKind>(kKindKey)
 			};
 		}
 
@@ -103,7 +103,7 @@ namespace Quavolia.Common.Network
 				{ kItemKey, Item.Item },
 				{ kProceedsKey, Item.Proceeds },
 				{ kBuyerNameKey, Item.BuyerName },
-				{ "k", Item.Kind }
+				{ kKindKey, Item.Kind }
 			};
 		}
 
