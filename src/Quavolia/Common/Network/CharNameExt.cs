@@ -102,7 +102,7 @@ namespace Quavolia.Common.Network
 		/// Careful! We always return true if we're able to find a key. That doesn't necessarily mean the value was set to something, just
 		/// that we found an entry in the list.
 		/// </summary>
-		public static bool TryGetValueAsNullableCharName( this JSONPropertyBag Owner, string key, out CharName? ObjectId )
+		public static bool TryGetValueAsNullableCharName( this JSONPropertyBag Owner, string key, out CharName? value )
 		{
 			// A string value is read with CharName.Parse, which is not the same path as
 			// TryGetCharNameFromString.
@@ -112,7 +112,7 @@ namespace Quavolia.Common.Network
 					return ((v is CharName) ? (CharName)v :
 					((v is CharNameClass) ? (CharName)(CharNameClass)v : 
 					CharName.Parse( (string)v )));
-				}, out ObjectId );
+				}, out value );
 		}
 
 		public static CharName? GetValueAsNullableCharName( this JSONPropertyBag Owner, string key )

@@ -114,9 +114,9 @@ namespace Quavolia.Common.Network
 			}
 		}
 
-		public static string Serialize( UserStat shelfItem )
+		public static string Serialize( UserStat userStat )
 		{
-			return ToJSON( shelfItem ).ToString();
+			return ToJSON( userStat ).ToString();
 		}
 
 		public static bool TryGetValueAsUserStatArray( this JSONPropertyBag Owner, string key, out UserStat[] value )

@@ -127,9 +127,9 @@ namespace Quavolia.Common.Network
 			}
 		}
 
-		public static string Serialize( VendorSoldItem shelfItem )
+		public static string Serialize( VendorSoldItem soldItem )
 		{
-			return ToJSON( shelfItem ).ToString();
+			return ToJSON( soldItem ).ToString();
 		}
 
 		public static bool TryGetValueAsVendorSoldItemArray( this JSONPropertyBag Owner, string key, out VendorSoldItem[] value )
