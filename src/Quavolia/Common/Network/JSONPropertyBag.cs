@@ -807,7 +807,7 @@ namespace Quavolia.Common.Network
             if (l != null)
             {
                 string[] a = new string[l.Count];
-                l.CopyTo((Array)a, 0);
+                l.CopyTo(a, 0);
                 value = a;
                 return true;
             }
@@ -834,7 +834,7 @@ namespace Quavolia.Common.Network
             if (l != null)
             {
                 JSONPropertyBag[] a = new JSONPropertyBag[l.Count];
-                l.CopyTo((Array)a, 0);
+                l.CopyTo(a, 0);
                 value = a;
                 return true;
             }
@@ -871,7 +871,7 @@ namespace Quavolia.Common.Network
                 // example, doubles in a list throw when copied into an int array. Use the
                 // Converter overload when the types differ.
                 T[] a = new T[l.Count];
-                l.CopyTo((Array)a, 0);
+                l.CopyTo(a, 0);
                 value = a;
                 return true;
             }
