@@ -369,7 +369,7 @@ namespace Quavolia.Common.Network
 				throw new EndOfStreamException();
 			}
 
-			string s = System.Text.Encoding.UTF8.GetString(GetBuffer(), (int)Position + origin, (int)size);
+			string s = System.Text.Encoding.UTF8.GetString(GetBuffer(), (int)Position + origin, size);
 			Position += size;
 
 			return s;
