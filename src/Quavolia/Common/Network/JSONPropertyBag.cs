@@ -1090,10 +1090,9 @@ namespace Quavolia.Common.Network
                 }
                 else if (v is DateTime)
                 {
-                    DateTime time = (DateTime)v;
                     // ToUniversalTime treats Unspecified as local time. Only a value that is
                     // already Utc passes through unchanged.
-                    value = time.ToUniversalTime();
+                    value = ((DateTime)v).ToUniversalTime();
                 }
                 else
                 {
@@ -1467,8 +1466,7 @@ namespace Quavolia.Common.Network
             // Convert.ChangeType throws OverflowException when the int does not fit the underlying
             // type. For example, 300 throws for a byte-backed enum. Longs outside the int range
             // already throw at Convert.ToInt32.
-            object decInput = Convert.ChangeType(intVal, Enum.GetUnderlyingType(typeof(T)));
-            return (T)Enum.ToObject(typeof(T), decInput);
+            return (T)Enum.ToObject(typeof(T), Convert.ChangeType(intVal, Enum.GetUnderlyingType(typeof(T))));
         }
 
         public T? GetValueAsNullable<T>(string key, Converter<object, T> Convert) where T : struct
