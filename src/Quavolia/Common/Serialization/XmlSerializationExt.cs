@@ -240,9 +240,8 @@ namespace Quavolia.Common.Serialization {
 			if (attribute is null)
 				return default (T);
 
-			Type t = typeof (T);
 			try {
-				return (T)Enum.Parse (t, attribute.Value);
+				return (T)Enum.Parse (typeof (T), attribute.Value);
 			} catch (Exception) {
 				return default (T);
 			}
@@ -494,9 +493,8 @@ namespace Quavolia.Common.Serialization {
 			if (outerNode is null)
 				return default (T);
 
-			Type t = typeof (T);
 			try {
-				return (T)Enum.Parse (t, outerNode.InnerText);
+				return (T)Enum.Parse (typeof (T), outerNode.InnerText);
 			} catch (Exception) {
 				return default (T);
 			}
