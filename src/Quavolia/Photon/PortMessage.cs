@@ -287,7 +287,7 @@ internal class PortMessage
 			Dictionary<byte, object> paramDict = Context.AllocDict();
 			paramDict[OpCodeByteCode] = OpCode;
 			paramDict[BinaryParametersByteCode] = BinaryParameters;
-			return Context.AllocRequest(0, paramDict);
+			return Context.AllocRequest(Code, paramDict);
 		} else if (Parameters != null) {
 			if (Interlocked.Exchange(ref CharBufferInUse, 1) != 0)
 				throw new InvalidOperationException("CharBufferInUse? Multithreaded access?");
@@ -304,14 +304,14 @@ internal class PortMessage
 				paramDict[OpCodeByteCode] = OpCode;
 				paramDict[ObfuscatedParametersByteCode] = data;
 				
-				return Context.AllocRequest(0, paramDict);
+				return Context.AllocRequest(Code, paramDict);
 			} finally {
 				CharBufferInUse = 0;
 			}
 		} else {
 			Dictionary<byte, object> paramDict = Context.AllocDict();
 			paramDict[OpCodeByteCode] = OpCode;
-			return Context.AllocRequest(0, paramDict);
+			return Context.AllocRequest(Code, paramDict);
 		}
 	}
 
