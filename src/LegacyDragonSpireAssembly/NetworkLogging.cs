@@ -119,7 +119,7 @@ namespace LegacyDragonSpireAssembly
             // Sent once per Awake, after the system info, so each session starts with a build
             // label and the local time.
             var logEntry = string.Format("{0}, LocalTime={1}, Patch={2}",
-                                                 BuildLabelUI.LabelText, DateTime.Now, "plumpkin-pick4");
+                                                 BuildLabelUI.LabelText, DateTime.Now, QuavoliaOperations.AuthParameter.PatchVersion);
 
             Debug.Log(logEntry);
             LogEvent(logEntry, LogType.Log);
