@@ -253,9 +253,9 @@ namespace Quavolia.Common.Network
 
         public static ShroudDatabase.SceneId[] GetValueAsSceneIdArray(this Quavolia.Common.Network.JSONPropertyBag Owner, string key)
         {
-            ShroudDatabase.SceneId[] plotId;
-            TryGetValueAsSceneIdArray(Owner, key, out plotId);
-            return plotId;
+            ShroudDatabase.SceneId[] sceneIds;
+            TryGetValueAsSceneIdArray(Owner, key, out sceneIds);
+            return sceneIds;
         }
 
         public static bool TryGetValueAsSceneIdArray(this Quavolia.Common.Network.JSONPropertyBag Owner, string key, out ShroudDatabase.SceneId[] value)
