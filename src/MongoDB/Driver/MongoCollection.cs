@@ -287,14 +287,14 @@ namespace MongoDB.Driver
 
             System.Xml.XmlElement records = doc.CreateElement("records");
             outerElem.AppendChild(records);
-            foreach (var doc2 in documents)
+            foreach (var document in documents)
             {
                 System.Xml.XmlElement record = doc.CreateElement("record");
                 records.AppendChild(record);
-                record.Attributes.Append(doc.CreateAttribute("Id").SerializeStringToXml(doc2.Key.Id));
+                record.Attributes.Append(doc.CreateAttribute("Id").SerializeStringToXml(document.Key.Id));
                 // The record body is the document's JSON text, stored as inner text so XML
                 // escaping covers it.
-                record.InnerText = doc2.Value.ToString();
+                record.InnerText = document.Value.ToString();
             }
             return outerElem;
         }
@@ -357,12 +357,12 @@ namespace MongoDB.Driver
                         collectionName),
                     "nominalType");
             }
-            var json = document as IDocument;
-            if (json == null)
+            var doc = document as IDocument;
+            if (doc == null)
             {
                 throw new ArgumentException("document doesn't implement IDocument", "document");
             }
-            return Save(json);
+            return Save(doc);
         }
     }
 
