@@ -34,9 +34,9 @@ namespace ShroudDatabase
 			_Builder = CreateBuilder();
 		}
 
-		public MongoObjectId(ObjectId obj)
+		public MongoObjectId(ObjectId objectId)
 		{
-			_Id = obj.ToString();
+			_Id = objectId.ToString();
 		}
 
 		public MongoObjectId(string Id)
@@ -56,13 +56,13 @@ namespace ShroudDatabase
 		{
 			try
 			{
-				foreach (NetworkInterface a in NetworkInterface.GetAllNetworkInterfaces())
+				foreach (NetworkInterface networkInterface in NetworkInterface.GetAllNetworkInterfaces())
 				{
-					if (a.OperationalStatus == OperationalStatus.Up)
+					if (networkInterface.OperationalStatus == OperationalStatus.Up)
 					{
 						// Hash of the first up interface's MAC address; with none up, or if
 						// enumeration throws, a random GUID hash is used.
-						return (uint)a.GetPhysicalAddress().ToString().GetHashCode();
+						return (uint)networkInterface.GetPhysicalAddress().ToString().GetHashCode();
 					}
 				}
 			}
