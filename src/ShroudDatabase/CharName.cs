@@ -44,8 +44,7 @@ namespace ShroudDatabase
 				return false;
 			}
 			var other = (CharName)obj;
-			CharName lhs = this;
-			return EqualsInternal(lhs, other);
+			return EqualsInternal(this, other);
 		}
 
 		public override int GetHashCode()

@@ -110,8 +110,7 @@ namespace ShroudDatabase
 
 		public bool IsEqualCaseInsensitive( string other )
 		{
-			FullName fn = new FullName( other );
-			return IsEqualCaseInsensitive( fn );
+			return IsEqualCaseInsensitive( new FullName( other ) );
 		}
 
 		public static bool operator ==( FullName a, FullName b )

@@ -145,9 +145,7 @@ namespace Quavolia.Common.Network
         {
             // Missing keys become Empty ids instead of failing, so a partial bag still gives a
             // PlotRef.
-            ShroudDatabase.PlotRef props = new ShroudDatabase.PlotRef(Bag.GetValueAsSceneId(kSceneIdKey), Bag.GetValueAsPlotId(kPlotIdKey), Bag.GetValueAsMongoObjectId(kUserIdKey));
-
-            return props;
+            return new ShroudDatabase.PlotRef(Bag.GetValueAsSceneId(kSceneIdKey), Bag.GetValueAsPlotId(kPlotIdKey), Bag.GetValueAsMongoObjectId(kUserIdKey));
         }
 
         public static ShroudDatabase.PlotRef Parse(string Value)

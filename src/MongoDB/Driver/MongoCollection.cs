@@ -391,8 +391,7 @@ namespace MongoDB.Driver
                 // default instead of an exception.
                 try
                 {
-                    var shrouded = new TDocument().FromJSON(doc);
-                    return (TDocument) shrouded;
+                    return (TDocument) new TDocument().FromJSON(doc);
                 }
                 catch (Exception e)
                 {
