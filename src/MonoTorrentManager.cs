@@ -105,7 +105,7 @@ internal class MonoTorrentManager {
       AllowedEncryption = EncryptionTypes.All
     };
 
-    int maxUploadRatioWhenSeeding = 10;
+    int uploadSlotsWhenSeeding = 10;
 
     if (m_patchClientPreferences.UseBitTorrent) {
       engineSettings.GlobalMaxUploadSpeed = m_patchClientPreferences.MaxUploadSpeed;
@@ -114,12 +114,12 @@ internal class MonoTorrentManager {
       // A limit of 0 would mean unlimited upload, so disabling BitTorrent sets a small nonzero cap
       // instead.
       engineSettings.GlobalMaxUploadSpeed = 10; // Setting upload speed to 0 has Mono.Torrent default to unlimited...
-      maxUploadRatioWhenSeeding = 1; // We don't want unlimited since we're not using uploading anyway, we want... 1, I guess.
+      uploadSlotsWhenSeeding = 1; // We don't want unlimited since we're not using uploading anyway, we want... 1, I guess.
     }
 
-    // The seeding upload ratio is 10 when BitTorrent is enabled and 1 otherwise; the web seed
+    // The upload slots are 10 when BitTorrent is enabled and 1 otherwise; the web seed
     // delay and speed threshold reuse the same constants that PollWatchedTorrent checks.
-    m_torrentDefaults = new TorrentSettings(maxUploadRatioWhenSeeding, 50, 0, 0) { WebSeedConnectDelaySeconds = kNumSecondsToWaitForBackupWebSeed };
+    m_torrentDefaults = new TorrentSettings(uploadSlotsWhenSeeding, 50, 0, 0) { WebSeedConnectDelaySeconds = kNumSecondsToWaitForBackupWebSeed };
     m_torrentDefaults.WebSeedDownloadSpeedThresholdKB = kMaxDownloadSpeedToUseBackupWebSeedKbps;
 
     m_torrentEngine = new ClientEngine(engineSettings);
