@@ -10,18 +10,18 @@ namespace Quavolia.Common.Network
     /// </summary>
     public static class InventoryIdExt
     {
-        public static bool TryGetValueAsNullableInventoryId(this JSONPropertyBag Owner, string key, out InventoryId? ObjectId)
+        public static bool TryGetValueAsNullableInventoryId(this JSONPropertyBag Owner, string key, out InventoryId? value)
         {
             // Any value that is neither an InventoryId nor a string makes the cast to string
             // throw.
-            return Owner.TryGetValueAsNullable(key, (obj) => obj is InventoryId ? (InventoryId)obj : new InventoryId((string)obj), out ObjectId);
+            return Owner.TryGetValueAsNullable(key, (obj) => obj is InventoryId ? (InventoryId)obj : new InventoryId((string)obj), out value);
         }
 
         public static InventoryId? GetValueAsNullableInventoryId(this JSONPropertyBag Owner, string key)
         {
-            InventoryId? objectId;
-            Owner.TryGetValueAsNullableInventoryId(key, out objectId);
-            return objectId;
+            InventoryId? inventoryId;
+            Owner.TryGetValueAsNullableInventoryId(key, out inventoryId);
+            return inventoryId;
         }
 
         /// <summary>
@@ -30,9 +30,9 @@ namespace Quavolia.Common.Network
         /// </summary>
         public static InventoryId GetValueAsInventoryId(this JSONPropertyBag Owner, string key)
         {
-            InventoryId objectId;
-            Owner.TryGetValueAsInventoryId(key, out objectId);
-            return objectId;
+            InventoryId inventoryId;
+            Owner.TryGetValueAsInventoryId(key, out inventoryId);
+            return inventoryId;
         }
 
         public static bool TryGetValueAsInventoryId(this JSONPropertyBag Owner, string key, out InventoryId value)
